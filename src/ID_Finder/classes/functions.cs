@@ -83,6 +83,7 @@ namespace ID_Finder
                 {
                     sb.Append(dt.Rows[i][j].ToString() + ",");
                 }
+                sb.Remove(sb.Length - 1, 1);
                 sb.Append(Environment.NewLine);
             }
             System.IO.File.WriteAllText(filename, sb.ToString());
