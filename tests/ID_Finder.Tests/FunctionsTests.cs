@@ -134,8 +134,10 @@ namespace ID_Finder.Tests
             year[31] = -150;
             double[][] jag = { year };
 
-            Assert.Equal(new double[] { 1, 2 }, new[] { functions.day2month_jagged(jag, false)[0, 0], functions.day2month_jagged(jag, false)[0, 1] });
-            Assert.Equal(new double[] { 30, 54 }, new[] { functions.day2month_jagged(jag, true)[0, 0], functions.day2month_jagged(jag, true)[0, 1] });
+            double[,] means = functions.day2month_jagged(jag, false);
+            double[,] sums = functions.day2month_jagged(jag, true);
+            Assert.Equal(new double[] { 1, 2 }, new[] { means[0, 0], means[0, 1] });
+            Assert.Equal(new double[] { 30, 54 }, new[] { sums[0, 0], sums[0, 1] });
             Assert.Equal(new decimal[] { 30, 54 }, functions.day2month_Dt_jagged(jag, true).Take(2));
             Assert.Equal(new decimal[] { 1, 2 }, functions.day2month_Dt_jagged1(new[] { year.Select(Convert.ToDecimal).ToArray() }, false).Take(2));
 
