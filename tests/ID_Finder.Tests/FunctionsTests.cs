@@ -38,6 +38,8 @@ namespace ID_Finder.Tests
 
             functions.ResizeArray(ref multi, 3, 3);
             Assert.Equal(new int[,] { { 1, 2, 3 }, { 4, 5, 6 }, { 0, 0, 0 } }, multi);
+            functions.ResizeArray(ref multi, 2, 2);
+            Assert.Equal(new int[,] { { 1, 2 }, { 4, 5 } }, multi);
         }
 
         [Fact]
@@ -139,7 +141,16 @@ namespace ID_Finder.Tests
             Assert.Equal(new double[] { 1, 2 }, new[] { means[0, 0], means[0, 1] });
             Assert.Equal(new double[] { 30, 54 }, new[] { sums[0, 0], sums[0, 1] });
             Assert.Equal(new decimal[] { 30, 54 }, functions.day2month_Dt_jagged(jag, true).Take(2));
-            Assert.Equal(new decimal[] { 1, 2 }, functions.day2month_Dt_jagged1(new[] { year.Select(Convert.ToDecimal).ToArray() }, false).Take(2));
+            decimal[] yearDec = year.Select(Convert.ToDecimal).ToArray();
+            Assert.Equal(new decimal[] { 1, 2 }, functions.day2month_Dt_jagged1(new[] { yearDec }, false).Take(2));
+
+            // a month without a valid day is 0 in its own year only, in the first year too
+            double[] noJanuary = Year().Select((v, i) => i < 31 ? -99 : v).ToArray();
+            decimal[] noJanuaryDec = noJanuary.Select(Convert.ToDecimal).ToArray();
+            Assert.Equal(new decimal[] { 0, 2 }, functions.day2month_Dt_jagged(new[] { noJanuary }, false).Take(2));
+            Assert.Equal(new decimal[] { 0, 2 }, functions.day2month_Dt_jagged1(new[] { noJanuaryDec }, false).Take(2));
+            Assert.Equal(new decimal[] { 1, 0 }, functions.day2month_Dt_jagged(new[] { year, noJanuary }, false).Where((v, i) => i % 12 == 0));
+            Assert.Equal(new decimal[] { 1, 0 }, functions.day2month_Dt_jagged1(new[] { yearDec, noJanuaryDec }, false).Where((v, i) => i % 12 == 0));
 
             DataTable byYear = new DataTable();
             for (int i = 0; i <= 365; i++)
@@ -148,6 +159,7 @@ namespace ID_Finder.Tests
             byYear.Rows.Add(new object[] { 2001 }.Concat(year.Cast<object>()).ToArray());
             double[,] fromYears = functions.day2month_Dt_daily(byYear, true);
             Assert.Equal(new double[] { 2000, 30, 54 }, new[] { fromYears[0, 0], fromYears[0, 1], fromYears[0, 2] });
+            Assert.Equal(new double[] { 2001, 30, 54 }, new[] { fromYears[1, 0], fromYears[1, 1], fromYears[1, 2] });
 
             DataTable byDay = new DataTable();
             byDay.Columns.Add();

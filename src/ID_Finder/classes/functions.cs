@@ -154,7 +154,8 @@ namespace ID_Finder
         public static void ResizeArray<T>(ref T[,] original, int rows, int cols)
         {
             var newArray = new T[rows, cols];
-            Array.Copy(original, newArray, original.Length);
+            for (int i = 0; i < Math.Min(rows, original.GetLength(0)); i++)
+                Array.Copy(original, i * original.GetLength(1), newArray, i * cols, Math.Min(cols, original.GetLength(1)));
             original = newArray;
         }
         public static Tuple<double[], double[]> ToOneDimensionalArray(double[][] array1, double[][] array2)
@@ -195,7 +196,7 @@ namespace ID_Finder
             int[] startdayofmonth = new int[13] { 0, 31, 59, 90, 120, 151, 181, 212, 243, 273, 304, 334, 365 };
 
 
-            for (int j = 0; j < arr.Rows.Count - 1; j++)
+            for (int j = 0; j < arr.Rows.Count; j++)
             {
                 double[] arr_1d = new double[365];
 
@@ -369,9 +370,9 @@ namespace ID_Finder
                     else
                     {
                         if (j == 0)
-                            output[(j + 1) * 12 + m] = new decimal(0);
+                            output[j * 12 + m] = new decimal(0);
                         else
-                            output[(j - 1) * 12 + m] = new decimal(0);
+                            output[j * 12 + m] = new decimal(0);
                     }
                 }
 
@@ -466,9 +467,9 @@ namespace ID_Finder
                     else
                     {
                         if (j == 0)
-                            output[(j + 1) * 12 + m] = new decimal(0);
+                            output[j * 12 + m] = new decimal(0);
                         else
-                            output[(j - 1) * 12 + m] = new decimal(0);
+                            output[j * 12 + m] = new decimal(0);
                     }
                 }
 
