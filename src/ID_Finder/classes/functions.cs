@@ -188,8 +188,6 @@ namespace ID_Finder
 
         public static double[,] day2month_Dt_daily(DataTable arr, bool sum)
         {
-            bool backyear = true;
-
             double[,] output = new double[arr.Rows.Count, 13];
 
             int[] daysPerMonth = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
@@ -218,11 +216,7 @@ namespace ID_Finder
                         if (!sum)
                             output[j, m] = monthly_list.Sum() / monthly_list.Length;
                         else
-                        {
-                            if (sum == backyear)
-                                output[j, m] = monthly_list.Sum();
-                        }
-                            
+                            output[j, m] = monthly_list.Sum();
                     }
                 }
             }
@@ -231,8 +225,6 @@ namespace ID_Finder
         }
         public static double[,] day2month_DT_dailyColumnly(DataTable arr, bool sum)
         {
-            bool backyear = true;
-
             int t = arr.Rows.Count / 365;
             double[,] output = new double[t, 13];
 
@@ -261,10 +253,7 @@ namespace ID_Finder
                         if (!sum)
                             output[j, m] = monthly_list.Sum() / monthly_list.Length;
                         else
-                        {
-                            if (sum == backyear)
-                                output[j, m] = monthly_list.Sum();
-                        }
+                            output[j, m] = monthly_list.Sum();
                     }
                 }
             }
@@ -308,8 +297,6 @@ namespace ID_Finder
         }
         public static decimal[,] day2month_arr_dailyColumnly(decimal[] arr, bool sum)
         {
-            bool backyear = true;
-
             int t = arr.Length / 365;
             decimal[,] output = new decimal[t, 13];
        
@@ -330,10 +317,7 @@ namespace ID_Finder
                     if (!sum)
                         output[j, m] = monthly_list.Average();
                     else
-                    {
-                        if (sum == backyear)
-                            output[j, m] = monthly_list.Sum();
-                    }
+                        output[j, m] = monthly_list.Sum();
                 }
             }
 
@@ -344,7 +328,6 @@ namespace ID_Finder
 
         public static decimal[] day2month_Dt_jagged(double[][] arr, bool sum)
         {
-            bool backyear = true;
             decimal[] output = new decimal[arr.Length * 12];
 
             int[] daysPerMonth = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
@@ -362,10 +345,7 @@ namespace ID_Finder
                         if (!sum)
                             output[j * 12 + m] = Convert.ToDecimal(monthly_list.Average());
                         else
-                        {
-                            if (sum == backyear)
-                                output[j * 12 + m] = Convert.ToDecimal(monthly_list.Sum());
-                        }
+                            output[j * 12 + m] = Convert.ToDecimal(monthly_list.Sum());
                     }
                     else
                     {
@@ -383,7 +363,6 @@ namespace ID_Finder
         }
         public static double[,] DayOrMon2Year_Dt_jagged(double[][] arr, bool sum)
         {
-            bool backyear = true;
             double[,] output = new double[arr.Length, 1];
 
 
@@ -393,16 +372,12 @@ namespace ID_Finder
                 if (!sum)
                     output[j, 0] = Convert.ToDouble(arr[j].Average());
                 else
-                {
-                    if (sum == backyear)
-                        output[j, 0] = Convert.ToDouble(arr[j].Sum());
-                }
+                    output[j, 0] = Convert.ToDouble(arr[j].Sum());
             }
             return output;
         }
         public static double[,] day2month_jagged(double[][] arr, bool sum)
         {
-            bool backyear = true;
             double[,] output = new double[arr.Length, 12];
 
             int[] daysPerMonth = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
@@ -421,10 +396,7 @@ namespace ID_Finder
                         if (!sum)
                             output[j, m] = Convert.ToDouble(monthly_list.Average());
                         else
-                        {
-                            if (sum == backyear)
-                                output[j, m] = Convert.ToDouble(monthly_list.Sum());
-                        }
+                            output[j, m] = Convert.ToDouble(monthly_list.Sum());
                     }
                     else
                     {
@@ -441,7 +413,6 @@ namespace ID_Finder
         }
         public static decimal[] day2month_Dt_jagged1(decimal[][] arr, bool sum)
         {
-            bool backyear = true;
             decimal[] output = new decimal[arr.Length * 12];
 
             int[] daysPerMonth = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
@@ -459,10 +430,7 @@ namespace ID_Finder
                         if (!sum)
                             output[j * 12 + m] = Convert.ToDecimal(monthly_list.Average());
                         else
-                        {
-                            if (sum == backyear)
-                                output[j * 12 + m] = Convert.ToDecimal(monthly_list.Sum());
-                        }
+                            output[j * 12 + m] = Convert.ToDecimal(monthly_list.Sum());
                     }
                     else
                     {
