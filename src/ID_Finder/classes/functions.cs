@@ -370,9 +370,9 @@ namespace ID_Finder
             {
 
                 if (!sum)
-                    output[j, 0] = Convert.ToDouble(arr[j].Average());
+                    output[j, 0] = arr[j].Average();
                 else
-                    output[j, 0] = Convert.ToDouble(arr[j].Sum());
+                    output[j, 0] = arr[j].Sum();
             }
             return output;
         }
@@ -394,9 +394,9 @@ namespace ID_Finder
                     if (monthly_list.Length > 0)
                     {
                         if (!sum)
-                            output[j, m] = Convert.ToDouble(monthly_list.Average());
+                            output[j, m] = monthly_list.Average();
                         else
-                            output[j, m] = Convert.ToDouble(monthly_list.Sum());
+                            output[j, m] = monthly_list.Sum();
                     }
                     else
                     {
@@ -428,9 +428,9 @@ namespace ID_Finder
                     if (monthly_list.Length > 0)
                     {
                         if (!sum)
-                            output[j * 12 + m] = Convert.ToDecimal(monthly_list.Average());
+                            output[j * 12 + m] = monthly_list.Average();
                         else
-                            output[j * 12 + m] = Convert.ToDecimal(monthly_list.Sum());
+                            output[j * 12 + m] = monthly_list.Sum();
                     }
                     else
                     {
@@ -494,14 +494,14 @@ namespace ID_Finder
                 {
                     if (i < startdayofmonth[cnt + 1])
                     {
-                        output[j, cnt] = output[j, cnt] + Convert.ToDouble(arr[j, i]);
+                        output[j, cnt] = output[j, cnt] + arr[j, i];
                     }
                     else
                     {
                         if (!sum)
                             output[j, cnt] = output[j, cnt] / daysPerMonth[cnt];
                         cnt = cnt + 1;
-                        output[j, cnt] = Convert.ToDouble(arr[j, i]);
+                        output[j, cnt] = arr[j, i];
 
                     }
                     if (i == 364 && !sum)
@@ -521,7 +521,7 @@ namespace ID_Finder
             {
                 for (int i = 0; i < 365; i++)
                 {
-                    output[j, 0] = output[j, 0] + Convert.ToDouble(arr[j, i]);
+                    output[j, 0] = output[j, 0] + arr[j, i];
 
                 }
                 if (!sum)
@@ -537,7 +537,7 @@ namespace ID_Finder
             {
                 for (int i = 0; i < 12; i++)
                 {
-                    output[j, 0] = output[j, 0] + Convert.ToDouble(arr[j, i]);
+                    output[j, 0] = output[j, 0] + arr[j, i];
 
                 }
                 if (!sum)
