@@ -63,8 +63,7 @@ namespace ID_Finder
                 }
             }
 
-            bool done = true;
-            return done;
+            return true;
         }
         public static bool exportToCSV(DataTable dt, string filename)
         {
@@ -182,8 +181,7 @@ namespace ID_Finder
                 }
             }
 
-            Tuple<double[], double[]> twoarrays = Tuple.Create(one_obs, one_sim);
-            return twoarrays;
+            return Tuple.Create(one_obs, one_sim);
         }
 
         public static double[,] day2month_Dt_daily(DataTable arr, bool sum)
@@ -200,8 +198,7 @@ namespace ID_Finder
 
                 for (int i = 1; i < arr.Columns.Count; i++)
                 {
-                    var v = arr.Rows[j][i];
-                    arr_1d[i-1] = Convert.ToDouble(v);
+                    arr_1d[i-1] = Convert.ToDouble(arr.Rows[j][i]);
                 }
                 for (int m = 0; m < 13; m++)
                 {
@@ -237,8 +234,7 @@ namespace ID_Finder
 
                 for (int i = 0; i < 365; i++)
                 {
-                    var v = arr.Rows[j * 365 + i][1];
-                    arr_1d[i] = Convert.ToDouble(v);
+                    arr_1d[i] = Convert.ToDouble(arr.Rows[j * 365 + i][1]);
                 }
                 for (int m = 0; m < 13; m++)
                 {
@@ -548,50 +544,43 @@ namespace ID_Finder
 
         public static double nash_sutclif(decimal[] o, decimal[] p)
         {
-            double output = 0;
             decimal obar = o.Average();
             double a = o.Zip(p, (v, t) => Convert.ToDouble( (v - t)*(v-t) )).ToArray().Sum();
             double b = o.Sum(v=>Convert.ToDouble((v-obar)*(v-obar)));
-            output = 1 - (a / b);
-
-            return output;
+            return 1 - (a / b);
         }
         public static double d_coeef(decimal[] o, decimal[] p)
         {
-            double output = 0;
             decimal obar = o.Average();
             double a = o.Zip(p, (v, t) => Convert.ToDouble((v - t) * (v - t))).ToArray().Sum();
             double b = o.Zip(p, (v,t)=> Math.Pow( Convert.ToDouble( Math.Abs(v - obar)+Math.Abs(t-obar)),2)).ToArray().Sum();
      
-            output = 1 - (a / b);
-
-            return output;
+            return 1 - (a / b);
         }
         public static DataView GetBindable2DArray<T>(T[,] array)
         {
-            DataTable _table = new DataTable();
+            DataTable table = new DataTable();
             for (Int32 i = 0; i < array.GetLength(1); i++)
             {
-                _table.Columns.Add("Day" + (i + 1).ToString(), typeof(Ref<T>));
+                table.Columns.Add("Day" + (i + 1).ToString(), typeof(Ref<T>));
             }
             for (Int32 i = 0; i < array.GetLength(0); i++)
             {
-                DataRow newRow = _table.NewRow();
-                _table.Rows.Add(newRow);
+                DataRow newRow = table.NewRow();
+                table.Rows.Add(newRow);
             }
 
-            DataView _view = new DataView(_table);
+            DataView view = new DataView(table);
             for (Int32 i = 0; i < array.GetLength(0); i++)
             {
                 for (Int32 j = 0; j < array.GetLength(1); j++)
                 {
-                    var jj = j;
-                    Int32 tmp_i = i;
-                    Ref<T> tmpRef = new Ref<T>(() => array[tmp_i, jj], z => { array[tmp_i, jj] = z; });
-                    _view[i][j] = tmpRef;
+                    Int32 row = i;
+                    Int32 col = j;
+                    view[i][j] = new Ref<T>(() => array[row, col], z => { array[row, col] = z; });
                 }
             }
-            return _view;
+            return view;
         }
 
         public static decimal[] To1Dim<T>(T[,] input)
@@ -695,8 +684,7 @@ namespace ID_Finder
             dg.UnselectAllCells();
             String result = (String)Clipboard.GetData(DataFormats.CommaSeparatedValue);
             String[] lines = result.Split(new String[] { "\r\n", "\n" }, StringSplitOptions.None);
-            String ss = lines[0];
-            String[] headers = ss.Split(',');
+            String[] headers = lines[0].Split(',');
             int noOfHeader = headers.GetLength(0);
             DataTable dt = new DataTable();
 
@@ -704,8 +692,7 @@ namespace ID_Finder
                 dt.Columns.Add(headers[i].ToUpper(), typeof(string));
             for (int i = 1; i < lines.GetLength(0) - 1; i++)
             {
-                string s = lines[i];
-                string[] row = s.Split(',');
+                string[] row = lines[i].Split(',');
                 DataRow dr = dt.NewRow();
                 for (int j = 0; j < noOfHeader; j++)
                 {
