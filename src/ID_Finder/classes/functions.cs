@@ -344,12 +344,7 @@ namespace ID_Finder
                             output[j * 12 + m] = Convert.ToDecimal(monthly_list.Sum());
                     }
                     else
-                    {
-                        if (j == 0)
-                            output[j * 12 + m] = new decimal(0);
-                        else
-                            output[j * 12 + m] = new decimal(0);
-                    }
+                        output[j * 12 + m] = 0;
                 }
 
             }
@@ -429,12 +424,7 @@ namespace ID_Finder
                             output[j * 12 + m] = monthly_list.Sum();
                     }
                     else
-                    {
-                        if (j == 0)
-                            output[j * 12 + m] = new decimal(0);
-                        else
-                            output[j * 12 + m] = new decimal(0);
-                    }
+                        output[j * 12 + m] = 0;
                 }
 
             }
@@ -626,10 +616,7 @@ namespace ID_Finder
             {
                 for (int j = 0; j < input[0].Length; j++)
                 {
-                    if (input[i][j] == double.NaN)
-                        output[i * input[0].Length + j] = double.NaN;
-                    else
-                        output[i * input[0].Length + j] = input[i][j];
+                    output[i * input[0].Length + j] = input[i][j];
                 }
             }
             return output;
@@ -719,10 +706,7 @@ namespace ID_Finder
                     {
                         for (int day = 0; day < 420; day++)
                         {
-                            if (lon == 719)
-                            {
-                            }
-                            else
+                            if (lon != 719)
                             {
                                 Int16 precip = br.ReadInt16();
                                 if (lon == lonG - 1 & lat == latG - 1)
