@@ -85,7 +85,7 @@ namespace ID_Finder
                 sb.Remove(sb.Length - 1, 1);
                 sb.Append(Environment.NewLine);
             }
-            System.IO.File.WriteAllText(filename, sb.ToString());
+            File.WriteAllText(filename, sb.ToString());
 
             return true;
         }
@@ -125,7 +125,7 @@ namespace ID_Finder
             rdTab.Columns.Add(new DataColumn());
 
 
-            string[] lines = System.IO.File.ReadAllLines(fileName);
+            string[] lines = File.ReadAllLines(fileName);
 
             string[] arr = lines[0].Split(d);
 
@@ -697,7 +697,7 @@ namespace ID_Finder
             double[] db = new double[420];
 
 
-            System.IO.BinaryReader br = new System.IO.BinaryReader(new System.IO.FileStream(name, System.IO.FileMode.Open));
+            BinaryReader br = new BinaryReader(new FileStream(name, FileMode.Open));
             try
             {
                 for (int lon = 0; lon < 720; lon++)
@@ -719,7 +719,7 @@ namespace ID_Finder
 
                 br.Close();
             }
-            catch (System.IO.IOException e)
+            catch (IOException e)
             {
                 MessageBox.Show(e.Message + "\n Cannot read from file.");
             }
